@@ -1,0 +1,9 @@
+/*
+ * Declares an empty component; attaching it adds no data or behaviour.
+ */
+using UnityEngine;
+
+public class Knife : MonoBehaviour
+{
+
+}
