@@ -68,7 +68,7 @@ public class Shooting : MonoBehaviour
                         GameManager.lastWave.p1Ghost.transform.LookAt(new Vector3(Input.GetAxisRaw("SHorizontal"), 0, Input.GetAxisRaw("SVertical")) + GameManager.lastWave.p1Ghost.transform.position);
                         GameManager.lastWave.p1Ghost.transform.rotation *= Quaternion.Euler(-90, 0, 90);
 
-                        GameManager.lastWave.HitPlayer1();
+                        StartCoroutine(GameManager.lastWave.HitPlayer1());
                         StartCoroutine(Cooldown());
                     }
 
@@ -110,7 +110,7 @@ public class Shooting : MonoBehaviour
                         GameManager.lastWave.p2Ghost.transform.LookAt(new Vector3(Input.GetAxisRaw("2SHorizontal"), 0, Input.GetAxisRaw("2SVertical")) + GameManager.lastWave.p2Ghost.transform.position);
                         GameManager.lastWave.p2Ghost.transform.rotation *= Quaternion.Euler(-90, 0, 90);
 
-                        GameManager.lastWave.HitPlayer2();
+                        StartCoroutine(GameManager.lastWave.HitPlayer2());
                         StartCoroutine(Cooldown());
                     }
         }

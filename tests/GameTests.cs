@@ -184,6 +184,21 @@ public class GameTests
         Assert.Equal("mirror", PlayerPrefs.GetString("weapon"));
     }
 
+    [Fact]
+    public void AShotRevealsTheShooter()
+    {
+        Load(1);
+        Press("Horizontal");
+        Press("2Vertical");
+        Vector3[] path1 = Find<Movement>("Player1").pos.ToArray(), path2 = Find<Movement>("Player2").pos.ToArray();
+        Press("SVertical");
+        Press("2SHorizontal");
+        Assert.Equal(At("Player1"), At("Player1Ghost"));
+        Assert.Equal(path1, Line("Player1Ghost"));
+        Assert.Equal(At("Player2"), At("Player2Ghost"));
+        Assert.Equal(path2, Line("Player2Ghost"));
+    }
+
     [Theory]
     [InlineData("Speed", 10)]
     [InlineData("Knife", 6)]
