@@ -43,7 +43,7 @@ public class Movement : MonoBehaviour
 
                 // The occupancy test is exact Vector3 equality with the other player's position,
                 // so the step is refused only when the target point matches it precisely.
-                if(!pressedHorizontal && transform.position + new Vector3(Input.GetAxisRaw("Horizontal") * 2, 0, 0) != GameObject.Find("Player2").transform.position) 
+                if(!pressedHorizontal && transform.position + new Vector3(Input.GetAxisRaw("Horizontal") * 2 * speed, 0, 0) != GameObject.Find("Player2").transform.position) 
                 {
                     transform.position += new Vector3(Input.GetAxisRaw("Horizontal") * 2 * speed, 1, 0);
                     pressedHorizontal = true;
@@ -76,7 +76,7 @@ public class Movement : MonoBehaviour
 
                 if(!pressedVertical && transform.position + new Vector3(0, 0, Input.GetAxisRaw("Vertical") * 2 * speed) != GameObject.Find("Player2").transform.position) 
                 {
-                    transform.position += new Vector3(0, 0, Input.GetAxisRaw("Vertical") * 2);
+                    transform.position += new Vector3(0, 0, Input.GetAxisRaw("Vertical") * 2 * speed);
                     pressedVertical = true;
 
                     Vector3 newPos = new Vector3 (transform.position.x, 0.05f, transform.position.z);
@@ -103,7 +103,7 @@ public class Movement : MonoBehaviour
 
                 if(!pressedHorizontal && transform.position + new Vector3(Input.GetAxisRaw("2Horizontal") * 2 * speed, 0, 0) != GameObject.Find("Player1").transform.position) 
                 {
-                    transform.position += new Vector3(Input.GetAxisRaw("2Horizontal") * 2, 1, 0);
+                    transform.position += new Vector3(Input.GetAxisRaw("2Horizontal") * 2 * speed, 1, 0);
                     pressedHorizontal = true;
 
                     Vector3 newPos = new Vector3(transform.position.x, 0.05f, transform.position.z);
@@ -127,7 +127,7 @@ public class Movement : MonoBehaviour
 
                 if(!pressedVertical && transform.position + new Vector3(0, 0, Input.GetAxisRaw("2Vertical") * 2 * speed) != GameObject.Find("Player1").transform.position) 
                 {
-                    transform.position += new Vector3(0, 0, Input.GetAxisRaw("2Vertical") * 2);
+                    transform.position += new Vector3(0, 0, Input.GetAxisRaw("2Vertical") * 2 * speed);
                     pressedVertical = true;
 
                     Vector3 newPos = new Vector3 (transform.position.x, 0.05f, transform.position.z);

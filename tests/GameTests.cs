@@ -141,6 +141,32 @@ public class GameTests
         Assert.Equal(new Vector3(19, 1, -9), At("Player1"));
     }
 
+    [Theory]
+    [InlineData(2f)]
+    [InlineData(-1f)]
+    public void StepsAndTheirChecksBothFollowSpeed(float speed)
+    {
+        Load(1);
+        Transform p1 = GameObject.Find("Player1").transform, p2 = GameObject.Find("Player2").transform;
+        p1.GetComponent<Movement>().speed = speed;
+        p2.GetComponent<Movement>().speed = speed;
+        Vector3 start = new Vector3(1, 1, 1), across = new Vector3(2 * speed, 0, 0), along = new Vector3(0, 0, 2 * speed);
+        foreach (Tuple<string, Transform, Transform, Vector3> step in new[] {
+            Tuple.Create("Horizontal", p1, p2, across), Tuple.Create("Vertical", p1, p2, along),
+            Tuple.Create("2Horizontal", p2, p1, across), Tuple.Create("2Vertical", p2, p1, along) })
+        {
+            step.Item2.position = start;
+            step.Item3.position = new Vector3(-11, 1, -11);
+            Press(step.Item1);
+            Assert.Equal(start + step.Item4, step.Item2.position);
+
+            step.Item2.position = start;
+            step.Item3.position = start + step.Item4;
+            Press(step.Item1);
+            Assert.Equal(start, step.Item2.position);
+        }
+    }
+
     [Fact]
     public void AWaveRevealsEachPlayerNotInStealthThenGoes()
     {
