@@ -70,7 +70,7 @@ public static class Play
         }
     }
 
-    private static GameObject Camera()
+    private static GameObject MainCamera()
     {
         GameObject camera = new GameObject("Main Camera");
         camera.AddComponent<Camera>();
@@ -95,7 +95,7 @@ public static class Play
 
     private static void MenuScene()
     {
-        Camera();
+        MainCamera();
         GameObject title = new GameObject("Title");
         GameObject music = new GameObject("Menu");
         music.AddComponent<AudioSource>().clip = new AudioClip("music");
@@ -106,7 +106,7 @@ public static class Play
 
     private static void GameScene()
     {
-        Camera().AddComponent<AudioSource>();
+        MainCamera().AddComponent<AudioSource>();
         Player("Player1", true, new Vector3(-9, 1, -9));
         Player("Player2", false, new Vector3(9, 1, 9));
         Child(new GameObject("Player1Ghost"), "Line").AddComponent<LineRenderer>();
@@ -175,7 +175,7 @@ public static class Play
 
     private static void WinScene(string format)
     {
-        Camera();
+        MainCamera();
         Text text = new GameObject("Text").AddComponent<Text>();
         text.text = format;
         new GameObject("Restart").AddComponent<SpaceToRestart>().text = text;

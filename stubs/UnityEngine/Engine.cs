@@ -161,13 +161,14 @@ namespace UnityEngine
         private static void Triggers()
         {
             List<Collider> colliders = Colliders();
+            Bounds[] boxes = colliders.Select(c => c.bounds).ToArray();
             HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if (a.gameObject != b.gameObject && (a.isTrigger || b.isTrigger) && a.bounds.Intersects(b.bounds)) now.Add(Tuple.Create(a, b));
+                    if (a.gameObject != b.gameObject && (a.isTrigger || b.isTrigger) && boxes[i].Intersects(boxes[j])) now.Add(Tuple.Create(a, b));
                 }
             }
             foreach (Tuple<Collider, Collider> pair in now.Where(p => !touching.Contains(p)).ToList())
