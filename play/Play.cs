@@ -38,7 +38,7 @@ public static class Play
     public static void Do(string line)
     {
         string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        Menu menu = Engine.scene.Select(o => o.GetComponent<Menu>()).FirstOrDefault(m => m != null);
+        Menu menu = Engine.Active<Menu>().FirstOrDefault();
         if (words.Length == 2 && words[0] == "wait")
         {
             Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));

@@ -79,7 +79,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            for (List<MonoBehaviour> todo; (todo = Behaviours().Where(b => !started.Contains(b)).ToList()).Count > 0;)
+            for (List<MonoBehaviour> todo; (todo = Active<MonoBehaviour>().Where(b => !started.Contains(b)).ToList()).Count > 0;)
             {
                 foreach (MonoBehaviour behaviour in todo)
                 {
@@ -87,9 +87,9 @@ namespace UnityEngine
                     Send(behaviour, "Start");
                 }
             }
-            foreach (MonoBehaviour behaviour in Behaviours().Where(started.Contains)) Send(behaviour, "FixedUpdate");
+            foreach (MonoBehaviour behaviour in Active<MonoBehaviour>().Where(started.Contains)) Send(behaviour, "FixedUpdate");
             Triggers();
-            foreach (MonoBehaviour behaviour in Behaviours().Where(started.Contains)) Send(behaviour, "Update");
+            foreach (MonoBehaviour behaviour in Active<MonoBehaviour>().Where(started.Contains)) Send(behaviour, "Update");
             foreach (Routine routine in routines.ToList())
             {
                 if (routine.due <= time + Slack && (!routine.owner || !Step(routine))) routines.Remove(routine);
@@ -133,14 +133,10 @@ namespace UnityEngine
             return true;
         }
 
-        private static List<MonoBehaviour> Behaviours()
+        /// <summary>The components of that type on the scene's active objects.</summary>
+        public static List<T> Active<T>()
         {
-            return scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
-        }
-
-        internal static List<Collider> Colliders()
-        {
-            return scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList();
+            return scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
         }
 
         /// <summary>Calls a Unity message, private or public, on a behaviour of an active object.</summary>
@@ -160,7 +156,7 @@ namespace UnityEngine
 
         private static void Triggers()
         {
-            List<Collider> colliders = Colliders();
+            List<Collider> colliders = Active<Collider>();
             Bounds[] boxes = colliders.Select(c => c.bounds).ToArray();
             HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
             for (int i = 0; i < colliders.Count; i++)

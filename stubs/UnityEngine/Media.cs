@@ -106,7 +106,7 @@ namespace UnityEngine
     {
         public static Camera main
         {
-            get { return Engine.scene.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
+            get { return Engine.Active<Camera>().FirstOrDefault(); }
         }
     }
 }

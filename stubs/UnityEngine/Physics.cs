@@ -70,7 +70,7 @@ namespace UnityEngine
         {
             hit = new RaycastHit { distance = float.PositiveInfinity };
             Vector3 d = direction / direction.magnitude;
-            foreach (Collider collider in Engine.Colliders())
+            foreach (Collider collider in Engine.Active<Collider>())
             {
                 Bounds box = collider.bounds;
                 if (collider.gameObject.layer == 2 || box.Contains(origin)) continue;
