@@ -48,10 +48,6 @@ public class Movement : MonoBehaviour
                     transform.position += new Vector3(Input.GetAxisRaw("Horizontal") * 2 * speed, 1, 0);
                     pressedHorizontal = true;
 
-                    // A horizontal step for the first player adds two entries: the position
-                    // lowered by one unit, then the floor-level point.
-                    pos.Add(transform.position - Vector3.up);
-
                     Vector3 newPos = new Vector3(transform.position.x, 0.05f, transform.position.z);
 
                     pos.Add(newPos);

@@ -133,7 +133,7 @@ public class GameTests
         Type("Horizontal 1", "2Vertical -1", "wait 0.5", "Horizontal 0", "2Vertical 0", "wait 0.02");
         Assert.Equal(new Vector3(-7, 1, -9), At("Player1"));
         Assert.Equal(new Vector3(9, 1, 7), At("Player2"));
-        Assert.Equal(new[] { new Vector3(-7, 1, -9), new Vector3(-7, 0.05f, -9) }, Find<Movement>("Player1").pos);
+        Assert.Equal(new[] { new Vector3(-7, 0.05f, -9) }, Find<Movement>("Player1").pos);
         Assert.Equal(new[] { new Vector3(9, 0.05f, 7) }, Find<Movement>("Player2").pos);
 
         GameObject.Find("Player1").transform.position = new Vector3(19, 1, -9);
