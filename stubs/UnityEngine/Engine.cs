@@ -92,7 +92,7 @@ namespace UnityEngine
             foreach (MonoBehaviour behaviour in Active<MonoBehaviour>().Where(started.Contains)) Send(behaviour, "Update");
             foreach (Routine routine in routines.ToList())
             {
-                if (routine.due <= time + Slack && (!routine.owner || !Step(routine))) routines.Remove(routine);
+                if (routine.due <= time + Slack && !Step(routine)) routines.Remove(routine);
             }
             foreach (KeyValuePair<GameObject, double> due in destroys.Where(d => d.Value <= time + Slack).ToList())
             {
