@@ -33,20 +33,20 @@ public class Shooting : MonoBehaviour
                     if (Physics.Raycast(transform.position, new Vector3(Input.GetAxisRaw("SHorizontal"), 0, Input.GetAxisRaw("SVertical")), out hit))
                     {
                         Debug.DrawLine(transform.position, hit.point);
-                        GameObject b = new GameObject("Laser");
-                        LineRenderer line = b.AddComponent<LineRenderer>();
-                        b.transform.position = (hit.point + transform.position) / 2;
-                        BoxCollider col = b.AddComponent<BoxCollider>();
+                        GameObject laser = new GameObject("Laser");
+                        LineRenderer line = laser.AddComponent<LineRenderer>();
+                        laser.transform.position = (hit.point + transform.position) / 2;
+                        BoxCollider col = laser.AddComponent<BoxCollider>();
                         col.size = new Vector3(1, 1, hit.distance);
                         col.center = Vector3.zero;
-                        b.transform.LookAt(new Vector3(Input.GetAxisRaw("SHorizontal"), 0, Input.GetAxisRaw("SVertical")) + b.transform.position);
+                        laser.transform.LookAt(new Vector3(Input.GetAxisRaw("SHorizontal"), 0, Input.GetAxisRaw("SVertical")) + laser.transform.position);
                         line.material = laserMat;
                         line.SetPositions(new Vector3[] { transform.position, hit.point });
                         line.startColor = Color.red;
                         line.endColor = Color.red;
                         line.startWidth = 0.5f;
                         line.endWidth = 0.5f;
-                        Destroy(b,0.1f);
+                        Destroy(laser,0.1f);
 
                         if (hit.transform.name == "Player2")
                         {
@@ -80,15 +80,15 @@ public class Shooting : MonoBehaviour
                     if (Physics.Raycast(transform.position, new Vector3(Input.GetAxisRaw("2SHorizontal"), 0, Input.GetAxisRaw("2SVertical")), out hit))
                     {
                         Debug.DrawLine(transform.position, hit.point);
-                        GameObject b = new GameObject();
-                        LineRenderer line = b.AddComponent<LineRenderer>();
+                        GameObject laser = new GameObject();
+                        LineRenderer line = laser.AddComponent<LineRenderer>();
                         line.material = laserMat;
                         line.SetPositions(new Vector3[] { transform.position, hit.point });
                         line.startColor = Color.red;
                         line.endColor = Color.red;
                         line.startWidth = 0.5f;
                         line.endWidth = 0.5f;
-                        Destroy(b, 0.1f);
+                        Destroy(laser, 0.1f);
 
                         if (hit.transform.name == "Player1")
                         {
