@@ -65,7 +65,7 @@ public class Wave : MonoBehaviour {
 		
 		// Sizes the line renderer to exactly the recorded point count before the points are copied
 		// in.
-		p1Ghost.transform.GetChild(0).GetComponent<LineRenderer>().numPositions = player1.GetComponent<Movement>().pos.ToArray().Length;
+		p1Ghost.transform.GetChild(0).GetComponent<LineRenderer>().numPositions = player1.GetComponent<Movement>().pos.Count;
 
 		p1Ghost.transform.GetChild(0).GetComponent<LineRenderer>().SetPositions(player1.GetComponent<Movement>().pos.ToArray());
 		player1.GetComponent<Movement>().pos = new List<Vector3>();
@@ -84,7 +84,7 @@ public class Wave : MonoBehaviour {
 		lastPos2 = p2Ghost.transform.position;
 		p2Ghost.transform.position = player2.position;
 		
-		p2Ghost.transform.GetChild(0).GetComponent<LineRenderer>().numPositions = player2.GetComponent<Movement>().pos.ToArray().Length;
+		p2Ghost.transform.GetChild(0).GetComponent<LineRenderer>().numPositions = player2.GetComponent<Movement>().pos.Count;
 
 		p2Ghost.transform.GetChild(0).GetComponent<LineRenderer>().SetPositions(player2.GetComponent<Movement>().pos.ToArray());
 		player2.GetComponent<Movement>().pos = new List<Vector3>();
