@@ -25,7 +25,7 @@ public class Menu : MonoBehaviour
 
         GetComponent<AudioSource>().GetSpectrumData(spectrum, 0, FFTWindow.Rectangular);
 
-        lr.numPositions = 1024;
+        lr.numPositions = spectrum.Length;
 
         for(int i = 1; i < spectrum.Length -1; i++)
         {
